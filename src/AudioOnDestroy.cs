@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class AudioOnDestroy : MonoBehaviour
+{
+    /// <summary>
+    /// DestroyOnTime clears this so expiring objects stay silent.
+    /// </summary>
+    [HideInInspector]
+    public bool playClip = true;
+    public AudioClip clip;
+
+    private void OnDestroy()
+    {
+        if (playClip)
+        {
+            // PlayClipAtPoint makes its own temporary source, so the clip outlives this object.
+            AudioSource.PlayClipAtPoint(clip, Camera.main.transform.position);
+        }
+    }
+}
