@@ -71,6 +71,7 @@ public class PlayerHealth : MonoBehaviour
         // Capped at 99 to fit the two-digit display.
         if (health > 99) {
             health = 99;
+            Update_Health();
         }
     }
 

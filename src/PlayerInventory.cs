@@ -83,7 +83,7 @@ public class PlayerInventory : MonoBehaviour
         }
         else if(collision.tag == "HealthPickup") {
             Destroy(collision.gameObject);
-            // Can go over 99 for a moment; PlayerHealth.Update caps it on the next frame.
+            // Can go over 99 for a moment; PlayerHealth.Update caps it and its text on the next frame.
             PlayerHealth.Instance.health += 5;
             PlayerHealth.Instance.Update_Health();
         }

@@ -28,6 +28,7 @@ public abstract class Play : IDisposable
         });
         Engine.Load(Level.Scene);
         player = GameObject.Find("Player");
+        Frames(1);
     }
 
     /// <summary>
@@ -42,7 +43,25 @@ public abstract class Play : IDisposable
         }
     }
 
+    /// <summary>
+    /// Holds the keys until done holds, at most max frames.
+    /// </summary>
+    protected void Until(Func<bool> done, int max, params KeyCode[] keys)
+    {
+        Engine.Hold(keys);
+        for (int i = 0; i < max && !done(); i++)
+        {
+            Engine.Step(1 / 60f);
+        }
+        Assert.True(done(), "did not happen in time");
+    }
+
     protected T Get<T>() => player.GetComponentInChildren<T>();
+
+    protected Vector3 At => player.transform.position;
+
+    protected static GameObject Box(string name, float x, float y, float width = 1, float height = 1, string tag = "Wall", bool trigger = false) =>
+        Level.Box(name, null, new Vector3(x, y), new Vector2(width, height), tag, tag == "Wall" ? "Wall" : "Default", trigger);
 
     public void Dispose()
     {
