@@ -58,6 +58,9 @@ public abstract class Play : IDisposable
 
     protected T Get<T>() => player.GetComponentInChildren<T>();
 
+    protected static void Near(Vector3 expected, Vector3 actual) =>
+        Assert.True((expected - actual).magnitude < 0.01f, $"expected {expected}, got {actual}");
+
     protected Vector3 At => player.transform.position;
 
     protected static GameObject Box(string name, float x, float y, float width = 1, float height = 1, string tag = "Wall", bool trigger = false) =>
