@@ -27,8 +27,9 @@ public class ReoDive : MonoBehaviour
     [Space(10f)]
     [SerializeField] private float[] floatingRange = {0.2f,0.5f};
     
-    // Start is called before the first frame update
-    void Start()
+    // Awake, not Start: OnEnable and OnDisable use the player and the body, and the engine calls
+    // OnEnable before Start.
+    void Awake()
     {
         if (player == null)
         {
