@@ -157,6 +157,7 @@ public class EnemyTests : Play
         float x = zeb.position.x;
         Frames(20);
         Assert.True(zeb.position.x < x - 0.5f && Tracked.Alive.Count == 1);
+        Until(() => zeb.position.x - At.x < 2.5f, 120);
         FaceRightAndShoot();
         Until(() => !zeb, 60);
         Frames(2);
