@@ -70,7 +70,7 @@ public static class Level
             .Set("spawnPoint", Child("Shot Spawn", standing.transform, position + new Vector3(0.8f, 0.3f)).transform)
             .Set("beamPrefab", beam).Set("missilePrefab", missile).Set("portalBulletPrefab", portalBullet);
 
-        GameObject morphed = Box("Morphed", player.transform, position + Vector3.down * 0.5f, Vector2.one, "Player", "Default");
+        GameObject morphed = Box("Morphed", player.transform, position + Vector3.down * 0.5f, new Vector2(1, 1), "Player", "Default");
         morphed.AddComponent<SpriteRenderer>();
         morphed.SetActive(false);
 
@@ -111,7 +111,7 @@ public static class Level
         float inside = isRight ? x - 1 : x + 1;
         for (int y = 1; y <= 3; y++)
         {
-            Box("Door Segment", from.transform, new Vector2(inside, y), Vector2.one, "Door", "Door").AddComponent<PassUpTriggerEnterToDoor>();
+            Box("Door Segment", from.transform, new Vector2(inside, y), new Vector2(1, 1), "Door", "Door").AddComponent<PassUpTriggerEnterToDoor>();
         }
         Box("Wall", from.transform, new Vector2(inside, 9.5f), new Vector2(1, 12));
         return Box("Door", from.transform, new Vector2(x, 2), new Vector2(1, 3), "Untagged", "Default", true).AddComponent<Door>()
@@ -149,7 +149,7 @@ public static class Level
     {
         GameObject shot = Engine.Prefab(name);
         shot.tag = tag;
-        Collide(shot, Vector2.one * 0.25f, true);
+        Collide(shot, new Vector2(0.25f, 0.25f), true);
         shot.AddComponent<Rigidbody2D>().isKinematic = true;
         shot.AddComponent<SpriteRenderer>();
         return shot;

@@ -71,14 +71,14 @@ public class DoorTests : Play
         Get<PlayerInventory>().hasMissiles = true;
         Frames(1, V);
         WalkToTheDoor();
-        Frames(1, X);
-        Frames(5);
-        Assert.True(segment.activeSelf);
         for (int i = 0; i < 4; i++)
         {
             Frames(1, X);
             Frames(5);
         }
+        Assert.True(segment.activeSelf);
+        Frames(1, X);
+        Frames(5);
         Assert.False(segment.activeSelf);
         Assert.Equal(0, Get<PlayerInventory>().num_missiles);
         Frames(300);

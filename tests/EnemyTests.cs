@@ -87,7 +87,7 @@ public class EnemyTests : Play
         Assert.InRange(reo.transform.position.y, 1, 1.5f);
         Frames(2);
         Assert.True(body.linearVelocity.y > 0);
-        Until(() => body.linearVelocity.magnitude == 0, 180);
+        Until(() => Vector2.Dot(body.linearVelocity, body.linearVelocity) == 0, 180);
         Assert.InRange(reo.transform.position.y, 13.4f, 13.8f);
         Frames(50);
         Assert.Equal(Vector2.zero, body.linearVelocity);
@@ -113,10 +113,10 @@ public class EnemyTests : Play
         Rigidbody2D body = skree.GetComponent<Rigidbody2D>();
         Frames(10);
         Assert.Equal(Vector2.zero, body.linearVelocity);
-        Until(() => body.linearVelocity.magnitude > 0, 120, RightArrow);
+        Until(() => Vector2.Dot(body.linearVelocity, body.linearVelocity) > 0, 120, RightArrow);
         Assert.Equal(-4, body.linearVelocity.y);
         Assert.Equal(0.05f, skree.GetComponent<SpriteFlip>().flipDelay);
-        Until(() => body.linearVelocity.magnitude == 0, 120);
+        Until(() => Vector2.Dot(body.linearVelocity, body.linearVelocity) == 0, 120);
         Assert.Equal(1, skree.transform.position.y, 0);
         Tracked.all.Clear();
         Until(() => !skree, 40);
@@ -136,7 +136,7 @@ public class EnemyTests : Play
         {
             GameObject zeb = Engine.Prefab("Zeb");
             zeb.tag = "Enemy";
-            Level.Collide(zeb, Vector2.one, true);
+            Level.Collide(zeb, new Vector2(1, 1), true);
             zeb.AddComponent<Tracked>();
             zeb.AddComponent<EnemyTakeDamage>().Set("health", 1).Set("explosionPrefab", Engine.Prefab("Pop"))
                 .Set("healthPickupPrefab", Engine.Prefab("Drop")).Set("missilePickupPrefab", Engine.Prefab("Drop"))

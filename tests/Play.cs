@@ -58,8 +58,10 @@ public abstract class Play : IDisposable
 
     protected T Get<T>() => player.GetComponentInChildren<T>();
 
+    protected static float Length(Vector3 v) => MathF.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
+
     protected static void Near(Vector3 expected, Vector3 actual) =>
-        Assert.True((expected - actual).magnitude < 0.01f, $"expected {expected}, got {actual}");
+        Assert.True(Length(expected - actual) < 0.01f, $"expected {expected}, got {actual}");
 
     protected Vector3 At => player.transform.position;
 

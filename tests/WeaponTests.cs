@@ -131,19 +131,19 @@ public class WeaponTests : Play
         {
             GameObject beam = Engine.Prefab("Long Beam");
             beam.tag = "LongBeam";
-            Level.Collide(beam, Vector2.one, true);
+            Level.Collide(beam, new Vector2(1, 1), true);
             orb = Box("Orb", 4, 1.8f, 1, 1, "Untagged", true);
             orb.AddComponent<SpriteRenderer>();
             orb.AddComponent<LongBeamOrb>().Set("delay", 1f).Set("beamCollectiblePrefab", beam);
         });
         Frames(1, X);
         Frames(5);
-        Assert.False(orb.GetComponent<SpriteRenderer>().enabled);
+        Assert.False(orb.GetComponent<SpriteRenderer>().enabled || orb.GetComponent<Collider2D>().enabled);
         Assert.True(GameObject.Find("Long Beam(Clone)"));
         Until(() => Get<PlayerInventory>().HasLongBeam(), 60, RightArrow);
         Frames(200);
         Assert.Null(GameObject.Find("Long Beam(Clone)"));
-        Assert.True(orb.GetComponent<SpriteRenderer>().enabled);
+        Assert.True(orb.GetComponent<SpriteRenderer>().enabled && orb.GetComponent<Collider2D>().enabled);
         FaceLeft();
         Frames(1, X);
         Frames(1);

@@ -72,7 +72,7 @@ public class WorldTests : Play
         {
             cube = Box("Cube", 5, 1, 1, 1, "Cube");
             cube.AddComponent<Rigidbody2D>();
-            Level.Box("Grip", cube.transform, cube.transform.position, Vector2.one * 1.6f, "Cube", "Default", true);
+            Level.Box("Grip", cube.transform, cube.transform.position, new Vector2(1.6f, 1.6f), "Cube", "Default", true);
             button = Button(9);
         });
         GrabCube grab = player.GetComponent<GrabCube>();
@@ -214,9 +214,9 @@ public class WorldTests : Play
         Start(() => shaker = Level.Child("Shaker", Camera.main.transform, Camera.main.transform.position).AddComponent<ScreenShakeEffect>().transform);
         ScreenShakeEffect.Shake(0.2f, 0.5f);
         Frames(5);
-        Assert.Equal(0.5f, shaker.localPosition.magnitude, 3);
+        Assert.Equal(0.5f, Length(shaker.localPosition), 3);
         Frames(10);
-        Assert.Equal(0, shaker.localPosition.magnitude);
+        Assert.Equal(0, Length(shaker.localPosition));
     }
 
     [Fact]
