@@ -15,8 +15,9 @@ public static class Level
     /// </summary>
     public static void Build()
     {
-        RoomData room1 = Room("Room1", -0.5f, 27.5f, new Vector2(2, 1.5f));
-        RoomData room2 = Room("Room2", 27.5f, 55.5f, new Vector2(30.5f, 1.5f));
+        // Spawn points are a little in the air: PlayerReset leaves the player falling there.
+        RoomData room1 = Room("Room1", -0.5f, 27.5f, new Vector2(2, 2.5f));
+        RoomData room2 = Room("Room2", 27.5f, 55.5f, new Vector2(30.5f, 2.5f));
         Box("Wall", room1.transform, new Vector2(0, 8), new Vector2(1, 15));
         Box("Wall", room2.transform, new Vector2(55, 8), new Vector2(1, 15));
         Door door1 = Doorway(room1, room2, 28, true), door2 = Doorway(room2, room1, 28, false);
@@ -24,7 +25,7 @@ public static class Level
         door2.Set("pair", door1);
         room2.room.SetActive(false);
 
-        GameObject player = Player(room1.spawnPosition.position);
+        GameObject player = Player(new Vector3(2, 1.5f));
 
         GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.transform.position = new Vector3(2, 1.5f, -10);

@@ -117,12 +117,14 @@ public class WorldTests : Play
         Until(() => At.x > 8, 200, RightArrow);
         Until(() => At.x < 3, 60, RightArrow);
         Assert.Equal(PlayerDirection.PlayerState.Falling, Get<PlayerDirection>().state);
+        Assert.Equal(2.5f, At.y, 2);
         Near(new Vector3(20, 1), cube.transform.position);
         Assert.Equal(2, battery.charge, 1);
         Assert.False(PortalManager.OPortalActive || PortalManager.BPortalActive);
         Near(new Vector3(0.5f, 0.5f), PortalManager.Instance.portal1.transform.position);
-        Frames(1);
+        Frames(30);
         Assert.False(marked);
+        Assert.Equal(PlayerDirection.PlayerState.Standing, Get<PlayerDirection>().state);
     }
 
     [Fact]
