@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 #pragma warning disable CS0660, CS0661 // == follows the engine's rule below; Equals stays by reference.
 
