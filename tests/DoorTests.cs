@@ -88,13 +88,7 @@ public class DoorTests : Play
     [Fact]
     public void AButtonDoorIsOpenWhileItsButtonIsPressed()
     {
-        StartWith("Button", () =>
-        {
-            GameObject button = Box("Button", 10, 0.75f, 1, 0.5f, "Untagged", true);
-            button.AddComponent<SpriteRenderer>();
-            button.AddComponent<Button>();
-            button.AddComponent<SendPower>().Set("sources", new GetPower[] { door.gameObject.AddComponent<GetPower>() });
-        });
+        StartWith("Button", () => Button(10, door.gameObject.AddComponent<GetPower>()));
         Until(() => !segment.activeSelf, 200, RightArrow);
         Assert.Equal(9, At.x, 0);
         Until(() => segment.activeSelf, 100, RightArrow);

@@ -65,6 +65,18 @@ public abstract class Play : IDisposable
 
     protected Vector3 At => player.transform.position;
 
+    /// <summary>
+    /// A button on the floor at x that powers the sources through SendPower.
+    /// </summary>
+    protected static GameObject Button(float x, params GetPower[] sources)
+    {
+        GameObject button = Box("Button", x, 0.75f, 1, 0.5f, "Untagged", true);
+        button.AddComponent<SpriteRenderer>();
+        button.AddComponent<Button>().Set("offSprite", new Sprite("off")).Set("onSprite", new Sprite("on"));
+        button.AddComponent<SendPower>().Set("sources", sources);
+        return button;
+    }
+
     protected static GameObject Box(string name, float x, float y, float width = 1, float height = 1, string tag = "Wall", bool trigger = false) =>
         Level.Box(name, null, new Vector3(x, y), new Vector2(width, height), tag, tag == "Wall" ? "Wall" : "Default", trigger);
 

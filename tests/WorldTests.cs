@@ -16,15 +16,6 @@ public class WorldTests : Play
         return sprites;
     }
 
-    static GameObject Button(float x, params GetPower[] sources)
-    {
-        GameObject button = Box("Button", x, 0.75f, 1, 0.5f, "Untagged", true);
-        button.AddComponent<SpriteRenderer>();
-        button.AddComponent<Button>().Set("offSprite", new Sprite("off")).Set("onSprite", new Sprite("on"));
-        button.AddComponent<SendPower>().Set("sources", sources);
-        return button;
-    }
-
     static Battery AddBattery(float charge)
     {
         GameObject battery = new GameObject("Battery");
