@@ -19,7 +19,7 @@ public class PortalOverlayLogic : MonoBehaviour
             spriteRenderer.enabled = true;
         }
         // Needs at least two sprites: index 0 while orange is active, index 1 otherwise.
-        if (GameObject.Find("Player").GetComponentInChildren<PlayerWeapon>().IsOrangePortalActive()) {
+        if (GameObject.Find("Player").GetComponentInChildren<PlayerWeapon>(true).IsOrangePortalActive()) {
             spriteRenderer.sprite = overlays[0]; 
         }
         else {

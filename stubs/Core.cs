@@ -121,11 +121,12 @@ namespace UnityEngine
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         /// <summary>
-        /// This object first, then its children depth first, active objects only.
+        /// This object first, then its children depth first, active objects only unless
+        /// includeInactive.
         /// </summary>
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            if (!activeInHierarchy)
+            if (!includeInactive && !activeInHierarchy)
             {
                 return default;
             }
@@ -136,7 +137,7 @@ namespace UnityEngine
                 {
                     break;
                 }
-                found = child.gameObject.GetComponentInChildren<T>();
+                found = child.gameObject.GetComponentInChildren<T>(includeInactive);
             }
             return found;
         }
@@ -171,7 +172,7 @@ namespace UnityEngine
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
     }
 

@@ -69,15 +69,19 @@ public class WeaponTests : Play
 
     /// <summary>
     /// Orange on the left wall, after a shot at a block too small for a portal; blue under a low
-    /// ceiling, above the player.
+    /// ceiling, above the player. The overlay shows once the gun is found, in the gun's colour.
     /// </summary>
-    void PlacePortals()
+    SpriteRenderer PlacePortals()
     {
+        SpriteRenderer overlay = null;
         Start(() =>
         {
             Box("Small Block", 5, 2);
             Box("Low Ceiling", 3, 6, 6);
+            overlay = new GameObject("Overlay").AddComponent<SpriteRenderer>();
+            overlay.gameObject.AddComponent<PortalOverlayLogic>().Set("overlays", new[] { new Sprite("orange overlay"), new Sprite("blue overlay") });
         });
+        Assert.False(overlay.enabled);
         Get<PlayerInventory>().hasPortal = true;
         PortalManager manager = PortalManager.Instance;
         Frames(1, X);
@@ -91,20 +95,33 @@ public class WeaponTests : Play
         Near(new Vector3(0.5f, 1.5f), manager.portal1.transform.position);
         Near(Vector3.right, manager.portal1.transform.up);
         Assert.StartsWith("orange", Get<SpriteRenderer>().sprite.name);
+        Assert.True(overlay.enabled);
+        Assert.Equal("orange overlay", overlay.sprite.name);
         Frames(1, V);
         Frames(1);
         Assert.False(Weapon.IsOrangePortalActive());
         Assert.StartsWith("blue", Get<SpriteRenderer>().sprite.name);
+        Assert.Equal("blue overlay", overlay.sprite.name);
         Frames(2, UpArrow);
         Frames(1, UpArrow, X);
         Frames(20);
         Assert.True(PortalManager.BPortalActive);
         Near(new Vector3(1.5f, 5.5f), manager.portal2.transform.position);
         Near(Vector3.down, manager.portal2.transform.up);
+        return overlay;
     }
 
     [Fact]
-    public void ThePortalGunPlacesThePortalOfItsColourOnlyOnAValidWall() => PlacePortals();
+    public void ThePortalGunPlacesThePortalOfItsColourOnlyOnAValidWall()
+    {
+        SpriteRenderer overlay = PlacePortals();
+        // In the morph ball the gun's standing body is off; the overlay still finds it.
+        Get<PlayerInventory>().hasMorphBall = true;
+        Frames(1, DownArrow);
+        Frames(10);
+        Assert.False(player.GetComponent<PlayerStates>().standing.activeSelf);
+        Assert.Equal("blue overlay", overlay.sprite.name);
+    }
 
     [Fact]
     public void ThePlayerAndACubeComeOutOfTheOtherPortalWithTheExitSpeed()
