@@ -80,7 +80,8 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            foreach (UnityAction call in calls.ToArray())
+            // As in the engine, a listener on a destroyed object is skipped.
+            foreach (UnityAction call in calls.ToArray().Where(c => c.Target is not Object target || target))
             {
                 call();
             }
@@ -96,7 +97,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> call in calls.ToArray())
+            foreach (UnityAction<T0> call in calls.ToArray().Where(c => c.Target is not Object target || target))
             {
                 call(arg0);
             }
