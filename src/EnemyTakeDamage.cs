@@ -28,6 +28,7 @@ public class EnemyTakeDamage : MonoBehaviour
     private Coroutine damageRoutine;
     private Sprite tempSprite;
     private bool[] tempActive;
+    private bool dead;
 
     public UnityEvent<GameObject> enemyKilled = new UnityEvent<GameObject>();
 
@@ -46,9 +47,11 @@ public class EnemyTakeDamage : MonoBehaviour
             damageRoutine = StartCoroutine(DamageRoutine());
         }
 
-        // Checked on every trigger contact, so health at or below zero after any hit kills.
-        if (health <= 0)
+        // Checked on every trigger contact, so health at or below zero after any hit kills. The dead
+        // flag kills only once, since contacts in the same frame still arrive before the Destroy.
+        if (health <= 0 && !dead)
         {
+            dead = true;
             KillEnemy();
         }
     }

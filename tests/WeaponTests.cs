@@ -211,4 +211,25 @@ public class WeaponTests : Play
         Frames(20);
         Assert.Null(GameObject.Find("Boom(Clone)"));
     }
+
+    [Fact]
+    public void TwoHitsInOneFrameKillOnlyOnce()
+    {
+        EnemyTakeDamage damage = null;
+        Start(() =>
+        {
+            GameObject enemy = Box("Enemy", 8, 1.8f, 1, 1, "Enemy", true);
+            damage = enemy.AddComponent<EnemyTakeDamage>().Set("health", 1).Set("explosionPrefab", Engine.Prefab("Boom"))
+                .Set("healthPickupPrefab", Engine.Prefab("Drop")).Set("missilePickupPrefab", Engine.Prefab("Drop"))
+                .Set("spriteRenderer", enemy.AddComponent<SpriteRenderer>()).Set("pauseScripts", new MonoBehaviour[0]);
+        });
+        int kills = 0;
+        damage.enemyKilled.AddListener(d => kills++);
+        for (int i = 0; i < 2; i++)
+        {
+            Box("Shot", 8, 1.8f, 0.25f, 0.25f, "Bullet", true).AddComponent<Rigidbody2D>().isKinematic = true;
+        }
+        Frames(2);
+        Assert.Equal(1, kills);
+    }
 }
