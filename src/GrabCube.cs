@@ -44,9 +44,8 @@ public class GrabCube : MonoBehaviour
     }
 
     void Update(){
-        // Picking up comes first, so C while near a cube grabs it, and otherwise C drops the held
-        // cube.
-        if (Input.GetKeyDown(KeyCode.C) && nearCube){
+        // C while near a cube grabs it if none is held, and otherwise C drops the held cube.
+        if (Input.GetKeyDown(KeyCode.C) && nearCube && !heldCube){
             heldCube = nearCube;
 
             heldCube.transform.localScale = Vector3.one * heldSize;

@@ -77,6 +77,9 @@ public class WorldTests : Play
         Frames(20);
         Near(At + Vector3.up * 1.6f, cube.transform.position);
         float drop = At.x;
+        // Beside another cube, C still drops the held one.
+        Level.Box("Grip", Box("Cube", drop + 1.2f, 1, 1, 1, "Cube").transform, new Vector3(drop + 1.2f, 1), new Vector2(1.6f, 1.6f), "Cube", "Default", true);
+        Frames(1);
         Frames(1, C);
         Assert.False(grab.HasCube());
         Assert.True(cube.GetComponent<Collider2D>().enabled);
