@@ -317,14 +317,14 @@ public class PlayerDirection : MonoBehaviour
     }
 
     private void SpinJumpingState() {
-        bool facingForward = Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.RightArrow);
+        bool facingForward = Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.D);
         // While falling, looking up is kept only if it was already on; while rising, the up key
         // turns it on.
         bool lookingUpJump = rigid.linearVelocityY < 0 && lookingUp;
         bool cancelFalling = rigid.linearVelocityY < 0 && !lookingUp;
         // Holding left or right cancels the upward look, and so does falling without already
         // looking up.
-        lookingUp = (lookingUpJump || Input.GetKey(KeyCode.UpArrow)) && !facingForward && !cancelFalling;
+        lookingUp = (lookingUpJump || Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W)) && !facingForward && !cancelFalling;
 
         if (rigid.linearVelocityY >= 0) {
             spinning = true;

@@ -79,6 +79,11 @@ public class PlayerTests : Play
         Assert.Equal(Walking, Direction.state);
         Frames(1, RightArrow, Z);
         Assert.Equal(SpinJumping, Direction.state);
+        // W looks up in a spin jump as UpArrow does, and D cancels it as RightArrow does.
+        Frames(2, W);
+        Assert.True(Direction.IsLookingUp());
+        Frames(2, UpArrow, D);
+        Assert.False(Direction.IsLookingUp());
         Frames(60);
         Assert.Equal(Standing, Direction.state);
         Frames(2, UpArrow);
