@@ -35,7 +35,7 @@ public class PlayerHealth : MonoBehaviour
         Update_Health();
         playerRB = GetComponent<Rigidbody2D>();
         // A second instance removes its whole GameObject, but the lava listeners below are still
-        // added before that takes effect.
+        // added before that takes effect; OnDestroy removes them again.
         if (Instance == null) {
             Instance = this;
         }
@@ -46,6 +46,12 @@ public class PlayerHealth : MonoBehaviour
         LavaLogic.LeftLava.AddListener(Stop_Lava_Health_Drop);
 
         level_music = GameObject.Find("Main Camera").GetComponent<AudioSource>();
+    }
+
+    private void OnDestroy() {
+        // The lava events are static and outlive this object.
+        LavaLogic.InLava.RemoveListener(Start_Lava_Health_Drop);
+        LavaLogic.LeftLava.RemoveListener(Stop_Lava_Health_Drop);
     }
 
     private IEnumerator PlayerDead() {

@@ -50,6 +50,12 @@ public class PlayerJump : MonoBehaviour
         LavaLogic.LeftLava.AddListener(LeftLavaNormal);
     }
 
+    private void OnDestroy() {
+        // The lava events are static and outlive this object.
+        LavaLogic.InLava.RemoveListener(InLavaSlow);
+        LavaLogic.LeftLava.RemoveListener(LeftLavaNormal);
+    }
+
     private void Update() {
         Vector2 newVelocity = rigid.linearVelocity;
 

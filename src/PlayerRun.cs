@@ -33,6 +33,13 @@ public class PlayerRun : MonoBehaviour
         LavaLogic.LeftLava.AddListener(LeftLavaNormal);
     }
 
+    private void OnDestroy() {
+        // The events are static and outlive this object.
+        PlayerHealth.PlayerHit.RemoveListener(StartKnockback);
+        LavaLogic.InLava.RemoveListener(InLavaSlow);
+        LavaLogic.LeftLava.RemoveListener(LeftLavaNormal);
+    }
+
     private void FixedUpdate() {
         // Exponential smoothing toward the last non-zero input; at 0.2, a reversal from 1 to -1
         // reaches 0 after about 3 physics steps.
