@@ -28,6 +28,7 @@ public class PlayerHealth : MonoBehaviour
     public TextMeshProUGUI health_txt;
     public bool left_lava = true;
     public float lava_health_drop_time = 1f;
+    private Coroutine lavaRoutine;
 
 
     private void Start() {
@@ -127,8 +128,7 @@ public class PlayerHealth : MonoBehaviour
 
     private IEnumerator Lava_Health_Drop() {
         left_lava = false;
-        // Loses 1 health a second until LeftLava sets the flag; each InLava call starts another
-        // loop.
+        // Loses 1 health a second until LeftLava sets the flag; each InLava call restarts the loop.
         while (!left_lava) {
             health--;
             Update_Health();
@@ -136,7 +136,11 @@ public class PlayerHealth : MonoBehaviour
         }
     }
     public void Start_Lava_Health_Drop() {
-        StartCoroutine(Lava_Health_Drop());
+        // Stops a loop still waiting out its second, which would drain alongside the new one.
+        if (lavaRoutine != null) {
+            StopCoroutine(lavaRoutine);
+        }
+        lavaRoutine = StartCoroutine(Lava_Health_Drop());
     }
     
     public void Stop_Lava_Health_Drop() {
