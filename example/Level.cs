@@ -130,7 +130,7 @@ public static class Level
         data.cameraMin = Child("Camera Min", room.transform, new Vector2(left, -0.5f)).transform;
         data.cameraMax = Child("Camera Max", room.transform, new Vector2(right, 15.5f)).transform;
         data.spawnPosition = Child("Spawn", room.transform, spawn).transform;
-        // A miss upward reads as distance 0 to PlayerStates and ReoDive, so every room has a ceiling.
+        // A miss upward reads as distance 0 to ReoDive, so every room has a ceiling.
         Box("Floor", room.transform, new Vector2((left + right) / 2, 0), new Vector2(right - left, 1));
         Box("Ceiling", room.transform, new Vector2((left + right) / 2, 15), new Vector2(right - left, 1));
         return data;

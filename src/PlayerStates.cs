@@ -42,12 +42,11 @@ public class PlayerStates : MonoBehaviour
             if (Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.UpArrow))
             {
                 LayerMask wallMask = LayerMask.GetMask("Wall");
-                // A miss gives distance 0, so with no wall above at all the player cannot unmorph.
                 RaycastHit2D hit = Physics2D.Raycast(transform.position, transform.up, Mathf.Infinity, wallMask);
                 
                 // Needs more than one unit of room overhead, because the player is moved up 1 to
-                // stand.
-                if (hit.distance > 1) {
+                // stand; a miss, with no wall above at all, leaves room.
+                if (!hit || hit.distance > 1) {
                     transform.position = transform.position + new Vector3(0, 1);
                     standing.SetActive(true);
                     morphed.SetActive(false);
