@@ -43,6 +43,12 @@ public class ZebSpawner : MonoBehaviour
         {
             spawnerRoutine = StartCoroutine(ZebSpawnRoutine());
         }
+        // Out of range, the loop stops, so no new enemy appears until the player comes back.
+        else if (spawnerRoutine != null && Mathf.Abs(player.position.x - spawnPoint.position.x) >= spawnRange)
+        {
+            StopCoroutine(spawnerRoutine);
+            spawnerRoutine = null;
+        }
     }
 
     void SpawnNewZeb()
@@ -85,8 +91,11 @@ public class ZebSpawner : MonoBehaviour
             // While the player touches the spawner, canBegin stops Update from restarting the
             // loop.
             canBegin = false;
-            StopCoroutine(spawnerRoutine);
-            spawnerRoutine = null;
+            if (spawnerRoutine != null)
+            {
+                StopCoroutine(spawnerRoutine);
+                spawnerRoutine = null;
+            }
         }
     }
 
