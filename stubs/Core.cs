@@ -218,12 +218,16 @@ namespace UnityEngine
             return coroutine;
         }
 
+        /// <summary>
+        /// As in the engine, a null routine is an error.
+        /// </summary>
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null)
+            if (routine == null)
             {
-                routine.done = true;
+                throw new NullReferenceException("routine is null");
             }
+            routine.done = true;
         }
     }
 
