@@ -11,7 +11,8 @@ public class AudioOnDestroy : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (playClip)
+        // Not while the scene unloads: the camera may be gone, and the sound would outlive it.
+        if (playClip && gameObject.scene.isLoaded)
         {
             // PlayClipAtPoint makes its own temporary source, so the clip outlives this object.
             AudioSource.PlayClipAtPoint(clip, Camera.main.transform.position);

@@ -93,6 +93,11 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => this.tag == tag;
 
+        /// <summary>
+        /// The active scene; while it is being unloaded, it no longer counts as loaded.
+        /// </summary>
+        public SceneManagement.Scene scene => new SceneManagement.Scene { name = Engine.activeScene, isLoaded = !Engine.unloading };
+
         public T AddComponent<T>() where T : Component
         {
             if (typeof(T) == typeof(RectTransform))
