@@ -138,9 +138,7 @@ public class EnemyTests : Play
             zeb.tag = "Enemy";
             Level.Collide(zeb, new Vector2(1, 1), true);
             zeb.AddComponent<Tracked>();
-            zeb.AddComponent<EnemyTakeDamage>().Set("health", 1).Set("explosionPrefab", Engine.Prefab("Pop"))
-                .Set("healthPickupPrefab", Engine.Prefab("Drop")).Set("missilePickupPrefab", Engine.Prefab("Drop"))
-                .Set("spriteRenderer", zeb.AddComponent<SpriteRenderer>()).Set("pauseScripts", new MonoBehaviour[0]);
+            Damage(zeb, 1);
             zeb.AddComponent<ZebTarget>().Set("startDelay", 0.2f).Set("riseSpeed", 4f).Set("chargeSpeed", 3f)
                 .Set("slowDistance", 0.5f).Set("slowTime", 0.3f);
             GameObject pipe = Box("Pipe", 14, 1, 1, 1);

@@ -77,6 +77,14 @@ public abstract class Play : IDisposable
         return button;
     }
 
+    /// <summary>
+    /// Damage on an enemy, with plain explosion and drop prefabs and no scripts to pause.
+    /// </summary>
+    protected static EnemyTakeDamage Damage(GameObject enemy, int health) =>
+        enemy.AddComponent<EnemyTakeDamage>().Set("health", health).Set("explosionPrefab", Engine.Prefab("Boom"))
+            .Set("healthPickupPrefab", Engine.Prefab("Drop")).Set("missilePickupPrefab", Engine.Prefab("Drop"))
+            .Set("spriteRenderer", enemy.AddComponent<SpriteRenderer>()).Set("pauseScripts", new MonoBehaviour[0]);
+
     protected static GameObject Box(string name, float x, float y, float width = 1, float height = 1, string tag = "Wall", bool trigger = false) =>
         Level.Box(name, null, new Vector3(x, y), new Vector2(width, height), tag, tag == "Wall" ? "Wall" : "Default", trigger);
 

@@ -216,13 +216,7 @@ public class WeaponTests : Play
     public void TwoHitsInOneFrameKillOnlyOnce()
     {
         EnemyTakeDamage damage = null;
-        Start(() =>
-        {
-            GameObject enemy = Box("Enemy", 8, 1.8f, 1, 1, "Enemy", true);
-            damage = enemy.AddComponent<EnemyTakeDamage>().Set("health", 1).Set("explosionPrefab", Engine.Prefab("Boom"))
-                .Set("healthPickupPrefab", Engine.Prefab("Drop")).Set("missilePickupPrefab", Engine.Prefab("Drop"))
-                .Set("spriteRenderer", enemy.AddComponent<SpriteRenderer>()).Set("pauseScripts", new MonoBehaviour[0]);
-        });
+        Start(() => damage = Damage(Box("Enemy", 8, 1.8f, 1, 1, "Enemy", true), 1));
         int kills = 0;
         damage.enemyKilled.AddListener(d => kills++);
         for (int i = 0; i < 2; i++)

@@ -55,15 +55,24 @@ public class WorldTests : Play
         Assert.Equal("charge 0", battery.GetComponent<SpriteRenderer>().sprite.name);
     }
 
+    /// <summary>
+    /// A cube on the floor at x, with the grab trigger on a child, where GrabCube looks for it.
+    /// </summary>
+    static GameObject Cube(float x)
+    {
+        GameObject cube = Box("Cube", x, 1, 1, 1, "Cube");
+        Level.Box("Grip", cube.transform, cube.transform.position, new Vector2(1.6f, 1.6f), "Cube", "Default", true);
+        return cube;
+    }
+
     [Fact]
     public void CPicksUpANearCubeCarriesItAndDropsItWhereItPressesAButton()
     {
         GameObject cube = null, button = null;
         Start(() =>
         {
-            cube = Box("Cube", 5, 1, 1, 1, "Cube");
+            cube = Cube(5);
             cube.AddComponent<Rigidbody2D>();
-            Level.Box("Grip", cube.transform, cube.transform.position, new Vector2(1.6f, 1.6f), "Cube", "Default", true);
             button = Button(9);
         });
         GrabCube grab = player.GetComponent<GrabCube>();
@@ -78,7 +87,7 @@ public class WorldTests : Play
         Near(At + Vector3.up * 1.6f, cube.transform.position);
         float drop = At.x;
         // Beside another cube, C still drops the held one.
-        Level.Box("Grip", Box("Cube", drop + 1.2f, 1, 1, 1, "Cube").transform, new Vector3(drop + 1.2f, 1), new Vector2(1.6f, 1.6f), "Cube", "Default", true);
+        Cube(drop + 1.2f);
         Frames(1);
         Frames(1, C);
         Assert.False(grab.HasCube());
