@@ -34,7 +34,7 @@ public class PlayerDirection : MonoBehaviour
     [HideInInspector] public PlayerState state;
     private float stateTime;
     /// <summary>
-    /// Never assigned in the shown code, so the StopCoroutine in ChangeState does not run.
+    /// Never assigned, so the StopCoroutine in ChangeState does not run.
     /// </summary>
     private Coroutine activeRoutine;
     
