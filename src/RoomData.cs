@@ -22,19 +22,17 @@ public class RoomData : MonoBehaviour
     public Vector3 GetBoundPosition(float size = 7.5f)
     {
         Transform cameraPos = Camera.main.transform;
-        float size2 = size;
         float width = size * Camera.main.aspect;
         float x = Mathf.Clamp(cameraPos.position.x, cameraMin.position.x + width, cameraMax.position.x - width);
-        float y = Mathf.Clamp(cameraPos.position.y, cameraMin.position.y + size2, cameraMax.position.y - size2);
+        float y = Mathf.Clamp(cameraPos.position.y, cameraMin.position.y + size, cameraMax.position.y - size);
         return new Vector3(x, y, cameraPos.position.z);
     }
 
     public Vector3 GetBoundPosition(Vector3 pos, float size = 7.5f)
     {
-        float size2 = size;
         float width = size * Camera.main.aspect;
         float x = Mathf.Clamp(pos.x, cameraMin.position.x + width, cameraMax.position.x - width);
-        float y = Mathf.Clamp(pos.y, cameraMin.position.y + size2, cameraMax.position.y - size2);
+        float y = Mathf.Clamp(pos.y, cameraMin.position.y + size, cameraMax.position.y - size);
         return new Vector3(x, y, pos.z);
     }
 }
