@@ -15,7 +15,7 @@ public class DestroyOnTriggerEnter : MonoBehaviour
         if (this.gameObject.CompareTag("Missile"))
         {
             live_missile.Invoke();
-            GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+            Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         }
         Destroy(gameObject);
     }

@@ -89,7 +89,7 @@ public class EnemyTakeDamage : MonoBehaviour
     {
         // Destroy is deferred to the end of the frame, so the transform is still valid for the
         // drops below.
-        GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+        Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         Destroy(gameObject);
 
         if (Random.Range(0, 3) == 0) // 33.333% chance for health
