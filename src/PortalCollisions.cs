@@ -32,7 +32,7 @@ public class PortalCollisions : MonoBehaviour
             Vector2 tilePosition = transform.position + (transform.right * 0.5f) + (transform.up * 0.25f);
             Vector2 tile2Position = transform.position + (transform.right * -0.5f) + (transform.up * 0.25f);
             Vector2 rayDirection = -transform.up;
-            int layermask = LayerMask.GetMask(new[] {"Wall", "PortalTile"});
+            int layermask = LayerMask.GetMask("Wall", "PortalTile");
             tile1 = Physics2D.Raycast(tilePosition, rayDirection, 0.5f, layermask).collider;
             tile2 = Physics2D.Raycast(tile2Position, rayDirection, 0.5f, layermask).collider;
             if (tile1 != null) {
@@ -52,7 +52,7 @@ public class PortalCollisions : MonoBehaviour
         position = RoundPosition(position);
         Vector3 up = rotation * Vector3.up;
         Vector3 right = rotation * Vector3.right;
-        int layermask = LayerMask.GetMask(new[] {"Wall", "PortalTile", "PortalPlacement"});
+        int layermask = LayerMask.GetMask("Wall", "PortalTile", "PortalPlacement");
         Collider2D walltile1 = Physics2D.OverlapPoint(position + 0.5f * right + 0.10f * up, layermask);
         Collider2D walltile2 = Physics2D.OverlapPoint(position - 0.5f * right + 0.10f * up, layermask);
         Collider2D wallnotile1 = Physics2D.OverlapPoint(position + 0.5f * right - 0.25f * up, layermask);
