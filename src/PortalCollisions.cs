@@ -53,11 +53,11 @@ public class PortalCollisions : MonoBehaviour
         Vector3 up = rotation * Vector3.up;
         Vector3 right = rotation * Vector3.right;
         int layermask = LayerMask.GetMask("Wall", "PortalTile", "PortalPlacement");
-        Collider2D walltile1 = Physics2D.OverlapPoint(position + 0.5f * right + 0.10f * up, layermask);
-        Collider2D walltile2 = Physics2D.OverlapPoint(position - 0.5f * right + 0.10f * up, layermask);
-        Collider2D wallnotile1 = Physics2D.OverlapPoint(position + 0.5f * right - 0.25f * up, layermask);
-        Collider2D wallnotile2 = Physics2D.OverlapPoint(position - 0.5f * right - 0.25f * up, layermask);
-        return walltile1 == null && walltile2 == null && wallnotile2 != null && wallnotile1 != null;
+        Collider2D inFront1 = Physics2D.OverlapPoint(position + 0.5f * right + 0.10f * up, layermask);
+        Collider2D inFront2 = Physics2D.OverlapPoint(position - 0.5f * right + 0.10f * up, layermask);
+        Collider2D behind1 = Physics2D.OverlapPoint(position + 0.5f * right - 0.25f * up, layermask);
+        Collider2D behind2 = Physics2D.OverlapPoint(position - 0.5f * right - 0.25f * up, layermask);
+        return inFront1 == null && inFront2 == null && behind2 != null && behind1 != null;
     }
     private static Vector3 RoundPosition(Vector3 position) {
         return new(Mathf.Round(position.x - 0.5f) + 0.5f, Mathf.Round(position.y - 0.5f) + 0.5f, position.z);
