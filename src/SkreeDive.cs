@@ -114,24 +114,22 @@ public class SkreeDive : MonoBehaviour
 
         Destroy(gameObject);
 
-        Vector2 right = Vector2.right;
         // Rotates the right vector by shotAngle, for example 70 degrees gives a vector pointing up
         // and slightly right.
-        Vector2 up = Quaternion.AngleAxis(shotAngle, Vector3.forward) * Vector3.right;
+        Vector2 upRight = Quaternion.AngleAxis(shotAngle, Vector3.forward) * Vector3.right;
         // Mirrors the angled shot across the vertical axis so the pair is symmetric.
-        Vector2 left = new Vector2(-up.x, up.y);
-        Vector2 down = Vector2.left;
+        Vector2 upLeft = new Vector2(-upRight.x, upRight.y);
 
         GameObject shot1 = Instantiate(shotPrefab, transform.position, Quaternion.identity);
-        shot1.GetComponent<Rigidbody2D>().linearVelocity = right * shotSpeed;
+        shot1.GetComponent<Rigidbody2D>().linearVelocity = Vector2.right * shotSpeed;
 
         GameObject shot2 = Instantiate(shotPrefab, transform.position, Quaternion.identity);
-        shot2.GetComponent<Rigidbody2D>().linearVelocity = up * shotSpeed;
+        shot2.GetComponent<Rigidbody2D>().linearVelocity = upRight * shotSpeed;
 
         GameObject shot3 = Instantiate(shotPrefab, transform.position, Quaternion.identity);
-        shot3.GetComponent<Rigidbody2D>().linearVelocity = left * shotSpeed;
+        shot3.GetComponent<Rigidbody2D>().linearVelocity = upLeft * shotSpeed;
 
         GameObject shot4 = Instantiate(shotPrefab, transform.position, Quaternion.identity);
-        shot4.GetComponent<Rigidbody2D>().linearVelocity = down * shotSpeed;
+        shot4.GetComponent<Rigidbody2D>().linearVelocity = Vector2.left * shotSpeed;
     }
 }
