@@ -40,7 +40,7 @@ public class MorphBallSpin : MonoBehaviour
             }
 
             // Only runs while moving, so the ball keeps its last angle when stopped.
-            morphed.transform.rotation = Quaternion.AngleAxis(rotation_angle, new Vector3(0.0f, 0.0f, 1.0f));
+            morphed.transform.rotation = Quaternion.AngleAxis(rotation_angle, Vector3.forward);
         }
     }
 }

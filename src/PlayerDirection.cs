@@ -107,7 +107,7 @@ public class PlayerDirection : MonoBehaviour
         }
         else if (xInput > 0 && !facingRight) {
             facingRight = true;
-            transform.localScale = new Vector3(1, 1, 1);
+            transform.localScale = Vector3.one;
         }
 
         SelectSpriteSheet();
