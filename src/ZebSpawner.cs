@@ -30,6 +30,11 @@ public class ZebSpawner : MonoBehaviour
 
     private void OnDisable()
     {
+        StopSpawning();
+    }
+
+    void StopSpawning()
+    {
         if (spawnerRoutine != null)
         {
             StopCoroutine(spawnerRoutine);
@@ -39,15 +44,15 @@ public class ZebSpawner : MonoBehaviour
 
     void Update()
     {
-        if (spawnerRoutine == null && canBegin && Mathf.Abs(player.position.x - spawnPoint.position.x) < spawnRange)
+        float distance = Mathf.Abs(player.position.x - spawnPoint.position.x);
+        if (spawnerRoutine == null && canBegin && distance < spawnRange)
         {
             spawnerRoutine = StartCoroutine(ZebSpawnRoutine());
         }
         // Out of range, the loop stops, so no new enemy appears until the player comes back.
-        else if (spawnerRoutine != null && Mathf.Abs(player.position.x - spawnPoint.position.x) >= spawnRange)
+        else if (distance >= spawnRange)
         {
-            StopCoroutine(spawnerRoutine);
-            spawnerRoutine = null;
+            StopSpawning();
         }
     }
 
@@ -91,11 +96,7 @@ public class ZebSpawner : MonoBehaviour
             // While the player touches the spawner, canBegin stops Update from restarting the
             // loop.
             canBegin = false;
-            if (spawnerRoutine != null)
-            {
-                StopCoroutine(spawnerRoutine);
-                spawnerRoutine = null;
-            }
+            StopSpawning();
         }
     }
 
