@@ -176,12 +176,9 @@ public class WeaponTests : Play
             GameObject boom = Engine.Prefab("Boom");
             boom.AddComponent<SpriteRenderer>();
             boom.AddComponent<EnemyPop>().Set("smallDelay", 0.1f).Set("blankDelay", 0.05f).Set("largeDelay", 0.1f);
-            GameObject health = Engine.Prefab("Health Drop"), missiles = Engine.Prefab("Missile Drop");
             enemy = Box("Enemy", 4.5f, 1.8f, 1, 1, "Enemy", true);
             Fly fly = enemy.AddComponent<Fly>().Set("move_speed", 0f);
-            enemy.AddComponent<EnemyTakeDamage>().Set("health", 12).Set("explosionPrefab", boom)
-                .Set("healthPickupPrefab", health).Set("missilePickupPrefab", missiles).Set("damageDelay", 0.3f)
-                .Set("spriteRenderer", enemy.AddComponent<SpriteRenderer>()).Set("damageSprite", new Sprite("hurt"))
+            Damage(enemy, 12).Set("explosionPrefab", boom).Set("damageDelay", 0.3f).Set("damageSprite", new Sprite("hurt"))
                 .Set("pauseScripts", new MonoBehaviour[] { fly });
         });
         EnemyTakeDamage damage = enemy.GetComponent<EnemyTakeDamage>();
